@@ -1,0 +1,15 @@
+#pragma warning disable 1591
+namespace App.Resources {
+    internal partial class AssemblyResources {
+        /// <summary>
+        /// Must stay a separate call frame; NoInlining keeps the JIT from folding it into callers.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        internal static string DecodeBase64(object e) {
+            // Argument must be a string of valid Base64; anything else throws on cast or decode.
+            byte[] l = System.Convert.FromBase64String((string)e);
+            // Bytes are read as UTF-16 little-endian, two bytes per character.
+            return System.Text.Encoding.Unicode.GetString(l, 0, l.Length);
+        }
+    }
+}
