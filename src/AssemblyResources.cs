@@ -87,5 +87,24 @@ namespace App.Resources
             }
             return false;
         }
+
+        // Both start empty, which CheckMarker reads as "not loaded yet".
+        private static object decryptedData = new byte[0];
+        private static object keyBytes = new byte[0];
+
+        private static SymmetricAlgorithm CreateSymmetricAlgorithm()
+        {
+            return Aes.Create();
+        }
+
+        private static byte[] ReadFileBytes(string path)
+        {
+            return File.ReadAllBytes(path);
+        }
+
+        private static string ResolveAssemblyPath(Assembly assembly)
+        {
+            return assembly.Location;
+        }
     }
 }
