@@ -54,10 +54,10 @@ namespace App.Resources
                 reader.Close();
             }
 
-            if (((byte[])keyBytes).Length == 0)
+            if (((byte[])assemblyFileBytes).Length == 0)
             {
                 // The assembly's file bytes are also read only once and then reused on every call.
-                keyBytes = ReadFileBytes(ResolveAssemblyPath(typeof(AssemblyResources).Assembly).ToString());
+                assemblyFileBytes = ReadFileBytes(ResolveAssemblyPath(typeof(AssemblyResources).Assembly));
             }
 
             int index = 0;
@@ -77,7 +77,7 @@ namespace App.Resources
             {
                 // An index outside the file throws, the catch swallows it, and the method returns
                 // false.
-                if (((byte[])keyBytes)[index] == 128)
+                if (((byte[])assemblyFileBytes)[index] == 128)
                 {
                     return true;
                 }
@@ -90,7 +90,7 @@ namespace App.Resources
 
         // Both start empty, which CheckMarker reads as "not loaded yet".
         private static object decryptedData = new byte[0];
-        private static object keyBytes = new byte[0];
+        private static object assemblyFileBytes = new byte[0];
 
         private static SymmetricAlgorithm CreateSymmetricAlgorithm()
         {
