@@ -13,7 +13,7 @@ namespace App.Resources
         {
             // The decrypted table is cached, and an empty array means it is not loaded yet. So the
             // decryption normally runs once per process.
-            if (((byte[])decryptedData).Length == 0)
+            if (decryptedData.Length == 0)
             {
                 Assembly assembly = typeof(AssemblyResources).Assembly;
                 BinaryReader reader = new BinaryReader(assembly.GetManifestResourceStream("41c6177e-1ffc-472c-a8d7-b5fd5d17edba"));
@@ -54,7 +54,7 @@ namespace App.Resources
                 reader.Close();
             }
 
-            if (((byte[])assemblyFileBytes).Length == 0)
+            if (assemblyFileBytes.Length == 0)
             {
                 // The assembly's file bytes are also read only once and then reused on every call.
                 assemblyFileBytes = ReadFileBytes(ResolveAssemblyPath(typeof(AssemblyResources).Assembly));
@@ -63,10 +63,9 @@ namespace App.Resources
             int index = 0;
             try
             {
-                byte[] data = (byte[])decryptedData;
                 // If e is out of range, the empty catch leaves index at 0. BitConverter uses
                 // machine byte order, so on little-endian bytes 10 00 00 00 give index 16.
-                byte[] indexBytes = new byte[] { data[e], data[e + 1], data[e + 2], data[e + 3] };
+                byte[] indexBytes = new byte[] { decryptedData[e], decryptedData[e + 1], decryptedData[e + 2], decryptedData[e + 3] };
                 index = BitConverter.ToInt32(indexBytes, 0);
             }
             catch
@@ -77,7 +76,7 @@ namespace App.Resources
             {
                 // An index outside the file throws, the catch swallows it, and the method returns
                 // false.
-                if (((byte[])assemblyFileBytes)[index] == 128)
+                if (assemblyFileBytes[index] == 128)
                 {
                     return true;
                 }
@@ -89,8 +88,8 @@ namespace App.Resources
         }
 
         // Both start empty, which CheckMarker reads as "not loaded yet".
-        private static object decryptedData = new byte[0];
-        private static object assemblyFileBytes = new byte[0];
+        private static byte[] decryptedData = new byte[0];
+        private static byte[] assemblyFileBytes = new byte[0];
 
         private static SymmetricAlgorithm CreateSymmetricAlgorithm()
         {
