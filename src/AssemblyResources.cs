@@ -9,7 +9,7 @@ namespace App.Resources
     internal partial class AssemblyResources
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool CheckMarker(int e)
+        internal static bool CheckMarker(int offset)
         {
             // The decrypted table is cached, and an empty array means it is not loaded yet. So the
             // decryption normally runs once per process.
@@ -63,9 +63,9 @@ namespace App.Resources
             int index = 0;
             try
             {
-                // If e is out of range, the empty catch leaves index at 0. BitConverter uses
+                // If offset is out of range, the empty catch leaves index at 0. BitConverter uses
                 // machine byte order, so on little-endian bytes 10 00 00 00 give index 16.
-                byte[] indexBytes = new byte[] { decryptedData[e], decryptedData[e + 1], decryptedData[e + 2], decryptedData[e + 3] };
+                byte[] indexBytes = new byte[] { decryptedData[offset], decryptedData[offset + 1], decryptedData[offset + 2], decryptedData[offset + 3] };
                 index = BitConverter.ToInt32(indexBytes, 0);
             }
             catch
