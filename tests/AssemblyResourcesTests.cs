@@ -1,5 +1,4 @@
 using System;
-using App.Resources;
 using Xunit;
 
 namespace App.Resources.Tests
